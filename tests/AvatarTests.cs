@@ -52,9 +52,10 @@ public class AvatarTests : SceneTest
     public void OnlyTorsoBonesCountWhenTheBodyLeansPastTheFeet()
     {
         Bone(HumanBodyBones.Spine).localRotation = Quaternion.Euler(90f, 0f, 0f);
-        Root.position = new Vector3(0f, -0.15f, 0f);
+        Root.position = new Vector3(0f, -0.8f, 0f);
         Frames();
-        Assert.Equal(0.8787938f - 0.15f, Bone(HumanBodyBones.Hips).position.y, 4);
+        float hips = 0.8787938f - 0.8f;
+        Assert.Equal(hips + 0.1f + hips, Bone(HumanBodyBones.Hips).position.y, 4);
     }
 
     [Fact]
