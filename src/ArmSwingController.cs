@@ -68,20 +68,20 @@ public class ArmSwingController : MonoBehaviour
         if (animator != null)
         {
             animator.Rebind();
-            hip.localPosition = hipOrigin;
+            if (hip != null) hip.localPosition = hipOrigin;
         }
     }
 
     /// <summary>
     /// OnEnable runs before Start on the first enable, so animator may still be unassigned here and
-    /// the guard skips the rebind; hip must be assigned or this throws.
+    /// the guard skips the rebind; an unassigned hip is left unpinned, as in Update.
     /// </summary>
     private void OnEnable()
     {
         if (animator != null)
         {
             animator.Rebind();
-            hip.localPosition = hipOrigin; 
+            if (hip != null) hip.localPosition = hipOrigin; 
         }
     }
 

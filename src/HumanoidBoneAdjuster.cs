@@ -96,7 +96,7 @@ public class HumanoidBoneAdjuster : MonoBehaviour
                     if (hips != null)
                     {
                         Vector3 hipsPosition = hips.position;
-                        float height = elseOffset + lowestY;
+                        float height = elseOffset - lowestY;
                         hipsPosition.y += height;
                         hips.position = hipsPosition;
                     }
@@ -136,7 +136,7 @@ public class HumanoidBoneAdjuster : MonoBehaviour
                 if (hips != null)
                 {
                     Vector3 hipsPosition = hips.position;
-                    float elseheight = elseOffset + lowestY;
+                    float elseheight = elseOffset - lowestY;
                     hipsPosition.y += elseheight;
                     hips.position = hipsPosition;
                 }
@@ -145,12 +145,13 @@ public class HumanoidBoneAdjuster : MonoBehaviour
     }
 
     /// <summary>
-    /// Relies on the numeric order of HumanBodyBones, so every value between these two bounds is
-    /// excluded.
+    /// Relies on the numeric order of HumanBodyBones: the arms and the fingers are two ranges, with
+    /// the toes, eyes and jaw between them.
     /// </summary>
     private bool IsArmBone(HumanBodyBones bone)
     {
-        // Skipped bones are in the range from HumanBodyBones.LeftUpperArm to HumanBodyBones.RightLittleDistal
-        return bone >= HumanBodyBones.LeftUpperArm && bone <= HumanBodyBones.RightLittleDistal;
+        // Skipped bones are in the ranges from HumanBodyBones.LeftUpperArm to HumanBodyBones.RightHand
+        // and from HumanBodyBones.LeftThumbProximal to HumanBodyBones.RightLittleDistal
+        return (bone >= HumanBodyBones.LeftUpperArm && bone <= HumanBodyBones.RightHand) || (bone >= HumanBodyBones.LeftThumbProximal && bone <= HumanBodyBones.RightLittleDistal);
     }
 }

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.Localization.Tables;
 using UnityEngine.Localization;
 using System;
+using System.Globalization;
 
 
 /// <summary>
@@ -63,9 +64,13 @@ public class UpdateManager : MonoBehaviour
         }
         else
         {
-            // Parsed with the current culture, as written by DateTime.ToString in
-            // SaveLastExecutionTime.
-            DateTime lastExecutionTime = DateTime.Parse(lastExecution);
+            // Parsed with the invariant culture, as written by DateTime.ToString in
+            // SaveLastExecutionTime; a time saved in another culture's format counts as none.
+            DateTime lastExecutionTime;
+            if (!DateTime.TryParse(lastExecution, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastExecutionTime))
+            {
+                return true;
+            }
             DateTime nextAllowedExecution = lastExecutionTime.AddDays(7);
             return DateTime.Now >= nextAllowedExecution;
         }
@@ -73,7 +78,7 @@ public class UpdateManager : MonoBehaviour
 
     private void SaveLastExecutionTime()
     {
-        PlayerPrefs.SetString(LastExecutionKey, DateTime.Now.ToString());
+        PlayerPrefs.SetString(LastExecutionKey, DateTime.Now.ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
     }
 

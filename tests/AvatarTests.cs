@@ -41,30 +41,29 @@ public class AvatarTests : SceneTest
     }
 
     [Fact]
-    public void StandingWithAFootBelowTheFloorLiftsTheHipsUntilThatFootIsAtFootOffset()
+    public void StandingWithAToeBelowTheFloorLiftsTheHipsUntilThatToeIsAtFootOffset()
     {
         Root.position = new Vector3(0f, -0.15f, 0f);
         Frames();
-        Assert.Equal(0.1f, Bone(HumanBodyBones.LeftFoot).position.y, 4);
+        Assert.Equal(0.1f, Bone(HumanBodyBones.LeftToes).position.y, 4);
     }
 
     [Fact]
     public void OnlyTorsoBonesCountWhenTheBodyLeansPastTheFeet()
     {
         Bone(HumanBodyBones.Spine).localRotation = Quaternion.Euler(90f, 0f, 0f);
-        Root.position = new Vector3(0f, -0.8f, 0f);
+        Root.position = new Vector3(0f, -1f, 0f);
         Frames();
-        float hips = 0.8787938f - 0.8f;
-        Assert.Equal(hips + 0.1f + hips, Bone(HumanBodyBones.Hips).position.y, 4);
+        Assert.Equal(0.1f, Bone(HumanBodyBones.Hips).position.y, 4);
     }
 
     [Fact]
-    public void AKneeOnTheFloorTakesTheElseOffsetBranch()
+    public void AKneeBelowTheFloorTakesTheElseOffsetBranch()
     {
         Frames();
-        Bone(HumanBodyBones.RightLowerLeg).position = new Vector3(0.09f, 0.05f, 0f);
-        Bone(HumanBodyBones.RightFoot).localPosition = new Vector3(0f, 0.05f, -0.35f);
+        Bone(HumanBodyBones.RightLowerLeg).position = new Vector3(0.09f, -0.05f, 0f);
+        Bone(HumanBodyBones.RightFoot).localPosition = new Vector3(0f, 0.15f, -0.35f);
         Frames();
-        Assert.Equal(0.8787938f + 0.1f + 0.05f, Bone(HumanBodyBones.Hips).position.y, 4);
+        Assert.Equal(0.1f, Bone(HumanBodyBones.RightLowerLeg).position.y, 4);
     }
 }

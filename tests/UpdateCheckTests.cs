@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -85,6 +86,24 @@ public class UpdateCheckTests : SceneTest
         Frames();
         Assert.Equal(0, requests);
         Assert.False(Shown);
+    }
+
+    [Fact]
+    public void TheLastCheckIsReadUnderAnotherRegionalFormatThanItWasSavedIn()
+    {
+        var regional = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        regional.DateTimeFormat.MonthNames = regional.DateTimeFormat.MonthGenitiveNames = "Januar Februar März April Mai Juni Juli August September Oktober November Dezember ".Split(' ');
+        regional.DateTimeFormat.ShortDatePattern = "d. MMMM yyyy";
+        CultureInfo.CurrentCulture = regional;
+        Serve("{\"version\": \"1.0.0\", \"note\": \"\"}");
+        Assert.True(RunUntil(() => PlayerPrefs.HasKey("LastExecutionTime")));
+
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        scene = DemoScene.Build();
+        Frames(30);
+        Thread.Sleep(200);
+        Assert.Equal(1, requests);
+        Assert.DoesNotContain(logs, l => l.StartsWith("FormatException"));
     }
 
     [Fact]
