@@ -19,7 +19,7 @@ public class UpdateManager : MonoBehaviour
     public Text updateTextNote;
     public Text updateTextVersion;
     [System.Serializable]
-    public class MyJsonType
+    public class ReleaseInfo
     {
         public string version;
         public string note;
@@ -116,10 +116,10 @@ public class UpdateManager : MonoBehaviour
                 try
                 {
                     Debug.Log("Received");
-                    MyJsonType MyJsonType = JsonUtility.FromJson<MyJsonType>(www.downloadHandler.text);
-                    updateTextNote.text = MyJsonType.note;
-                    updateTextVersion.text = MyJsonType.version;
-                    version = MyJsonType.version;
+                    ReleaseInfo releaseInfo = JsonUtility.FromJson<ReleaseInfo>(www.downloadHandler.text);
+                    updateTextNote.text = releaseInfo.note;
+                    updateTextVersion.text = releaseInfo.version;
+                    version = releaseInfo.version;
                     if (ShouldShowCanvas(version))
                     {
                         canvas.SetActive(true);
