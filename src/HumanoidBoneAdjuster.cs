@@ -42,7 +42,7 @@ public class HumanoidBoneAdjuster : MonoBehaviour
             // If no checked bone has a transform, this stays at MaxValue and no threshold
             // triggers, so the hips are left as they are.
             float lowestY = float.MaxValue;
-            bool containBone = false;
+            bool lowestIsFoot = false;
             // Start at HumanBodyBones.Hips (index 0)
             for (int i = 0; i < (int)HumanBodyBones.LastBone; i++)
             {
@@ -65,13 +65,13 @@ public class HumanoidBoneAdjuster : MonoBehaviour
                         lowestBone = currentBone;
                         // Recomputed at each new minimum, so it describes only the final lowest
                         // bone.
-                        containBone = currentBone == HumanBodyBones.LeftFoot || currentBone == HumanBodyBones.RightFoot || currentBone == HumanBodyBones.LeftToes || currentBone == HumanBodyBones.RightToes;
+                        lowestIsFoot = currentBone == HumanBodyBones.LeftFoot || currentBone == HumanBodyBones.RightFoot || currentBone == HumanBodyBones.LeftToes || currentBone == HumanBodyBones.RightToes;
                     }
                 }
             }
 
             // Adjust hips position based on the lowest bone's Y-coordinate.
-            if (containBone)
+            if (lowestIsFoot)
             {
                 if (lowestY < 0f)
                 {
@@ -96,8 +96,7 @@ public class HumanoidBoneAdjuster : MonoBehaviour
                     if (hips != null)
                     {
                         Vector3 hipsPosition = hips.position;
-                        float height = elseOffset - lowestY;
-                        hipsPosition.y += height;
+                        hipsPosition.y += elseOffset - lowestY;
                         hips.position = hipsPosition;
                     }
                 }
@@ -136,8 +135,7 @@ public class HumanoidBoneAdjuster : MonoBehaviour
                 if (hips != null)
                 {
                     Vector3 hipsPosition = hips.position;
-                    float elseheight = elseOffset - lowestY;
-                    hipsPosition.y += elseheight;
+                    hipsPosition.y += elseOffset - lowestY;
                     hips.position = hipsPosition;
                 }
             }
