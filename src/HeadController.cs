@@ -29,13 +29,11 @@ public class HeadController : MonoBehaviour
         // Tracked values are scaled to at most 45 degrees each, with the sign flipped, and applied
         // on top of the rest rotation from Start.
         Quaternion headrotation = Quaternion.Euler(headpitch * -45f, headyaw * -45f, headroll * -45f);
-        Quaternion headrotationFinal = headOrigin * headrotation;
-        head.localRotation = headrotationFinal;
+        head.localRotation = headOrigin * headrotation;
 
         // The neck follows the same angles at 10 degrees per unit so the turn is shared across two
         // joints.
         Quaternion neckrotation = Quaternion.Euler(headpitch * -10f, headyaw * -10f, headroll * -10f);
-        Quaternion neckrotationFinal = neckOrigin * neckrotation;
-        neck.localRotation = neckrotationFinal;
+        neck.localRotation = neckOrigin * neckrotation;
     }
 }
